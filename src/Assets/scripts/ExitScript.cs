@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExitScript : MonoBehaviour
+{
+    public void ExitGame()
+    {
+        Application.Quit();
+    }
+}
