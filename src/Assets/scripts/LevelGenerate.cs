@@ -20,7 +20,7 @@ public class LevelGenerate : MonoBehaviour
             {
                 if (toGenerate > numberGenerated)
                 {
-                    if (tilenum == 24)
+                    if (tilenum == 25)
                     {
                         tilenum = 1;
                     }
