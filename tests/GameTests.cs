@@ -51,7 +51,19 @@ public class GameTests
         return shots;
     }
 
-    bool Open(float x, float y) => tiles.Any(t => t.activeSelf && t.transform.position.x == x && t.transform.position.y == y);
+    bool Open(Vector3 at) => tiles.Any(t => t.activeSelf && t.transform.position.x == at.x && t.transform.position.y == at.y);
+
+    static float Ring(Vector3 at) => System.Math.Abs(at.x / 18) + System.Math.Abs(at.y / 10);
+
+    // The end of the game: its text shown, the player and weapon hidden, the buttons shown.
+    void AssertEnded(string expected, string shown)
+    {
+        Assert.Equal(expected, shown);
+        Assert.False(player.GetComponent<SpriteRenderer>().enabled);
+        Assert.False(player.activeWeapon.activeSelf);
+        Assert.True(player.restartButton.activeSelf);
+        Assert.True(player.exitButton.activeSelf);
+    }
 
     [Fact]
     public void LevelGenerateOpensJoinedRoomsAndMarksOneGoal()
@@ -66,17 +78,13 @@ public class GameTests
             Assert.Equal(level.toGenerate, level.numberGenerated);
             foreach (GameObject tile in tiles.Where(t => t.activeSelf))
             {
-                float x = tile.transform.position.x, y = tile.transform.position.y;
+                Vector3 at = tile.transform.position;
                 TileController room = tile.GetComponent<TileController>();
-                Assert.Equal(Open(x - 18, y), room.tileOnLeft);
-                Assert.Equal(Open(x + 18, y), room.tileOnRight);
-                Assert.Equal(Open(x, y + 10), room.tileOnTop);
-                Assert.Equal(Open(x, y - 10), room.tileOnBottom);
+                Vector3[] sides = { new Vector3(at.x - 18, at.y, 0), new Vector3(at.x + 18, at.y, 0), new Vector3(at.x, at.y + 10, 0), new Vector3(at.x, at.y - 10, 0) };
+                bool[] flags = { room.tileOnLeft, room.tileOnRight, room.tileOnTop, room.tileOnBottom };
+                for (int side = 0; side < sides.Length; side++) Assert.Equal(Open(sides[side]), flags[side]);
                 // Joined: an open neighbour one ring nearer the spawn.
-                float ring = System.Math.Abs(x / 18) + System.Math.Abs(y / 10);
-                if (ring > 0)
-                    Assert.Contains(tiles, t => t.activeSelf && System.Math.Abs(t.transform.position.x / 18) + System.Math.Abs(t.transform.position.y / 10) == ring - 1
-                        && System.Math.Abs(t.transform.position.x - x) / 18 + System.Math.Abs(t.transform.position.y - y) / 10 == 1);
+                Assert.True(Ring(at) == 0 || sides.Any(side => Open(side) && Ring(side) < Ring(at)));
             }
             GameObject goal = Assert.Single(tiles, t => t.GetComponent<TileController>().isGoal);
             Assert.True(goal.activeSelf);
@@ -256,11 +264,7 @@ public class GameTests
             Spawn(player.projectiles[0], 0, 0);
             Game.Run(0.04f);
         }
-        Assert.Equal("GAME OVER!", player.gameOverText.text);
-        Assert.False(player.GetComponent<SpriteRenderer>().enabled);
-        Assert.False(player.activeWeapon.activeSelf);
-        Assert.True(player.restartButton.activeSelf);
-        Assert.True(player.exitButton.activeSelf);
+        AssertEnded("GAME OVER!", player.gameOverText.text);
     }
 
     [Fact]
@@ -269,11 +273,7 @@ public class GameTests
         Game.Run(0.1f);
         Spawn(Room(0).portal, 0, 0);
         Game.Run(0.04f);
-        Assert.Equal("YOU WIN!", player.winText.text);
-        Assert.False(player.GetComponent<SpriteRenderer>().enabled);
-        Assert.False(player.activeWeapon.activeSelf);
-        Assert.True(player.restartButton.activeSelf);
-        Assert.True(player.exitButton.activeSelf);
+        AssertEnded("YOU WIN!", player.winText.text);
     }
 
     [Fact]
