@@ -29,6 +29,14 @@ public static class Game
         }
     }
 
+    // Puts the mouse over a point of the world.
+    public static void Aim(Vector3 position)
+    {
+        Camera camera = Camera.main;
+        Vector3 viewport = camera.WorldToViewportPoint(position);
+        Input.mousePosition = new Vector3(viewport.x * camera.pixelWidth, viewport.y * camera.pixelHeight, 0);
+    }
+
     static void Build()
     {
         GameObject camera = Box(Make("Main Camera", tag: "MainCamera"), 18, 10);

@@ -34,13 +34,12 @@ static class Program
         Input.axes[axis] = 0;
 
         // Line up with the room's enemy, aim at it and click now and then.
-        for (int frame = 0; frame < 400 && Object.FindObjectsOfType<EnemyController>().Any(e => e.onScreen); frame++)
+        EnemyController enemy;
+        for (int frame = 0; frame < 400 && (enemy = Object.FindObjectsOfType<EnemyController>().FirstOrDefault(e => e.onScreen)) != null; frame++)
         {
-            Transform enemy = Object.FindObjectsOfType<EnemyController>().First(e => e.onScreen).transform;
-            float rise = enemy.position.y - player.transform.position.y;
+            float rise = enemy.transform.position.y - player.transform.position.y;
             Input.axes["Vertical"] = Math.Abs(rise) > 0.3f ? Math.Sign(rise) : 0;
-            Vector3 aim = Camera.main.WorldToViewportPoint(enemy.position);
-            Input.mousePosition = new Vector3(aim.x * Camera.main.pixelWidth, aim.y * Camera.main.pixelHeight, 0);
+            Game.Aim(enemy.transform.position);
             Input.mouseButtons[0] = frame % 20 == 0;
             Game.Run(Game.FrameTime, Report);
         }

@@ -35,13 +35,7 @@ public class GameTests
 
     static GameObject Spawn(GameObject original, float x, float y, float angle = 0) => Object.Instantiate(original, new Vector3(x, y, 0), Quaternion.Euler(new Vector3(0, 0, angle)));
 
-    // Puts the mouse over a point of the world.
-    static void Aim(float x, float y)
-    {
-        Camera camera = Camera.main;
-        Vector3 viewport = camera.WorldToViewportPoint(new Vector3(x, y, 0));
-        Input.mousePosition = new Vector3(viewport.x * camera.pixelWidth, viewport.y * camera.pixelHeight, 0);
-    }
+    static void Aim(float x, float y) => Game.Aim(new Vector3(x, y, 0));
 
     // Runs the seconds and gives the projectiles that appeared meanwhile.
     List<BulletController> Shots(float seconds)
