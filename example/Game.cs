@@ -30,12 +30,7 @@ public static class Game
     }
 
     // Puts the mouse over a point of the world.
-    public static void Aim(Vector3 position)
-    {
-        Camera camera = Camera.main;
-        Vector3 viewport = camera.WorldToViewportPoint(position);
-        Input.mousePosition = new Vector3(viewport.x * camera.pixelWidth, viewport.y * camera.pixelHeight, 0);
-    }
+    public static void Aim(Vector3 position) => Input.mousePosition = Camera.main.WorldToScreenPoint(position);
 
     static void Build()
     {

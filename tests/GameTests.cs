@@ -98,6 +98,11 @@ public class GameTests
         Assert.True(tiles[1].activeSelf);
         Assert.False(tiles[13].activeSelf);
         Assert.True(Room(1).isGoal);
+        // Nothing opened: an inner room still opens to hold the goal, and Start ends.
+        Load(1);
+        GameObject.Find("LevelGenerator").GetComponent<LevelGenerate>().numberGenerated = 25;
+        Assert.True(System.Threading.Tasks.Task.Run(() => Game.Run(Game.FrameTime)).Wait(5000));
+        Assert.Single(tiles, t => t.activeSelf && t.GetComponent<TileController>().isGoal && Ring(t.transform.position) == 1);
     }
 
     [Fact]
@@ -150,6 +155,10 @@ public class GameTests
         Assert.Equal(4, player.transform.localScale.x);
         Assert.Equal(-120, player.angle);
         Assert.Equal(60, player.activeWeapon.transform.rotation.eulerAngles.z, 3);
+        Vector3 weapon = player.activeWeapon.transform.position;
+        Aim(weapon.x + 3, weapon.y - 3);
+        Game.Run(0.1f);
+        Assert.Equal(135, player.angle, 3);
         Aim(-5, 0);
         Game.Run(0.1f);
         Assert.Equal(-4, player.transform.localScale.x);
@@ -170,6 +179,10 @@ public class GameTests
         Game.Run(0.1f);
         Assert.False(enemy.facingRight);
         Assert.Equal(60, enemy.angle);
+        Vector3 gun = enemy.thisWeapon.transform.position;
+        player.transform.position = new Vector3(gun.x - 3, gun.y - 3, 0);
+        Game.Run(Game.FrameTime);
+        Assert.InRange(enemy.angle, 44, 46);
     }
 
     [Fact]
@@ -259,6 +272,9 @@ public class GameTests
             Game.Run(0.04f);
         }
         AssertEnded("GAME OVER!", player.gameOverText.text);
+        Spawn(Room(0).portal, 0, 0);
+        Game.Run(0.04f);
+        Assert.Equal("", player.winText.text);
     }
 
     [Fact]
@@ -342,9 +358,9 @@ public class GameTests
     {
         GameObject gun = new GameObject("Gun");
         gun.AddComponent<WeaponController>();
-        Aim(0, 3);
+        Aim(3, 3);
         Game.Run(0.04f);
-        Assert.Equal(90, gun.transform.rotation.eulerAngles.z, 3);
+        Assert.Equal(45, gun.transform.rotation.eulerAngles.z, 3);
     }
 
     [Fact]

@@ -126,6 +126,7 @@ public class PlayerController : MonoBehaviour
         if (playerHealth <= 0)
         {
             gameOverText.text = "GAME OVER!";
+            thisHitbox.enabled = false;
             rndr.enabled = false;
             activeWeapon.SetActive(false);
             restartButton.SetActive(true);
@@ -158,8 +159,8 @@ public class PlayerController : MonoBehaviour
         rb2d.AddForce(movement * speed);
 
         //finding angle of weapon to face towards mouse
-        Vector2 mousePosScreenWeapon = Camera.main.WorldToViewportPoint(activeWeapon.transform.position);
-        angle = AngleBetweenTwoPoints(mousePosScreenWeapon, mousePosWorld);
+        Vector2 mousePosScreenWeapon = Camera.main.WorldToScreenPoint(activeWeapon.transform.position);
+        angle = AngleBetweenTwoPoints(mousePosScreenWeapon, Input.mousePosition);
 
         //Angle of Facing Right
         if (facingRight)

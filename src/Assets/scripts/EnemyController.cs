@@ -69,8 +69,8 @@ public class EnemyController : MonoBehaviour
             {
                 thisProjectile = projectiles[1];
             }
-            Vector2 pos = Camera.main.WorldToViewportPoint(trfm.position);
-            Vector2 posPlayer = Camera.main.WorldToViewportPoint(playerTrfm.position);
+            Vector2 pos = Camera.main.WorldToScreenPoint(trfm.position);
+            Vector2 posPlayer = Camera.main.WorldToScreenPoint(playerTrfm.position);
 
             if (Time.time > nextMoveX)
             {
@@ -151,7 +151,7 @@ public class EnemyController : MonoBehaviour
             rb2d.AddForce(movement * speed);
 
 
-            Vector2 posWeapon = Camera.main.WorldToViewportPoint(thisWeapon.transform.position);
+            Vector2 posWeapon = Camera.main.WorldToScreenPoint(thisWeapon.transform.position);
             angle = AngleBetweenTwoPoints(posWeapon, posPlayer);
             if (facingRight == true)
             {

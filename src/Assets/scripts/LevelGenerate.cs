@@ -38,6 +38,11 @@ public class LevelGenerate : MonoBehaviour
                 tilenum += 1;
             }
         }
+        if (Tiles[1].activeSelf == false && Tiles[2].activeSelf == false && Tiles[3].activeSelf == false && Tiles[4].activeSelf == false)
+        {
+            Tiles[Random.Range(1, 5)].SetActive(true);
+            numberGenerated += 1;
+        }
         for (int j = 0; j < 3; j++)
         {
             if (Tiles[24].activeSelf == true && Tiles[12].activeSelf == false && Tiles[5].activeSelf == false)
