@@ -285,7 +285,7 @@ public class EnemyController : MonoBehaviour
     }
     float AngleBetweenTwoPoints(Vector3 a, Vector3 b)
     {
-        return Mathf.Atan2(a.y - b.y, a.x - b.x) * (180 / 3.1415927f);
+        return Mathf.Atan2(a.y - b.y, a.x - b.x) * Mathf.Rad2Deg;
     }
     void OnTriggerEnter2D(Collider2D other)
     {
