@@ -134,18 +134,18 @@ public class PlayerController : MonoBehaviour
         }
 
         //Finding mouse
-        Vector2 mousePosScreen = Camera.main.WorldToViewportPoint(trfm.position);
-        Vector2 mousePosWorld = Camera.main.ScreenToViewportPoint(Input.mousePosition);
+        Vector2 playerPosViewport = Camera.main.WorldToViewportPoint(trfm.position);
+        Vector2 mousePosViewport = Camera.main.ScreenToViewportPoint(Input.mousePosition);
         float moveHorizontal = Input.GetAxis("Horizontal");
         
         //Direction depending on mouse
-        if (mousePosWorld.x < mousePosScreen.x)
+        if (mousePosViewport.x < playerPosViewport.x)
         {
             trfm.localScale = new Vector3(-4, 4, 1);
             facingRight = false;
         }
 
-        if (mousePosWorld.x > mousePosScreen.x)
+        if (mousePosViewport.x > playerPosViewport.x)
         {
             trfm.localScale = new Vector3(4, 4, 1);
             facingRight = true;
@@ -159,8 +159,8 @@ public class PlayerController : MonoBehaviour
         rb2d.AddForce(movement * speed);
 
         //finding angle of weapon to face towards mouse
-        Vector2 mousePosScreenWeapon = Camera.main.WorldToScreenPoint(activeWeapon.transform.position);
-        angle = AngleBetweenTwoPoints(mousePosScreenWeapon, Input.mousePosition);
+        Vector2 weaponPosScreen = Camera.main.WorldToScreenPoint(activeWeapon.transform.position);
+        angle = AngleBetweenTwoPoints(weaponPosScreen, Input.mousePosition);
 
         //Angle of Facing Right
         if (facingRight)

@@ -14,9 +14,8 @@ public class WeaponController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        Vector2 mousePosWorld = Camera.main.WorldToScreenPoint(this.transform.position);
-        Vector2 mousePosScreen = Input.mousePosition;
-        float angle = AngleBetweenTwoPoints(mousePosWorld, mousePosScreen);
+        Vector2 weaponPosScreen = Camera.main.WorldToScreenPoint(this.transform.position);
+        float angle = AngleBetweenTwoPoints(weaponPosScreen, Input.mousePosition);
         this.transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle - 180));
 
     }
